@@ -12,7 +12,7 @@ namespace PelbeNor
     public partial class App : Application
     {
         public static string soft_id = "303";
-        public static XuanWuMsgHandler PelbeNorApi;
+        public static PelbeNorMsgHanler PelbeNorApi;
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);

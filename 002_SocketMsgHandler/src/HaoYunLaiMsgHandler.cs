@@ -134,6 +134,7 @@ namespace Socket.MsgHandler
             softID = softId;
             connRead.CommLineEvent += client_recvMsg;
             connRead.ReConnectEvent += ConnRead_ReConnectEvent;
+            _server.eventQuitLogin += _server_eventQuitLogin;
         }
 
         /// <summary>
@@ -505,6 +506,7 @@ namespace Socket.MsgHandler
         {
             var jsonObject = JObject.Parse(data);
             var aliToken = jsonObject?["aliToken"].ToString();
+            AliToken = aliToken;
             // The new token reconnects the existing connection instead of building a new MqttConn.
             connRead.ReConnect(aliToken);
         }

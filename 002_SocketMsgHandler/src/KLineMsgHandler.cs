@@ -1,5 +1,5 @@
 /*
- * Adds K-line chart data to the XuanWu handler. GetKLineDatas requests the data for the selected
+ * Adds K-line chart data to the PelbeNor handler. GetKLineDatas requests the data for the selected
  * lottery, and the KLineDatas reply is parsed and raised through eventReceiveHistoryPlay; all
  * other titles pass to the base.
  */
@@ -12,7 +12,7 @@ namespace Socket.MsgHandler
     /// <summary>
     /// K线图：不绑定玄武验证
     /// </summary>
-    public class KLineMsgHandler : XuanWuMsgHandler
+    public class KLineMsgHandler : PelbeNorMsgHanler
     {
         public KLineMsgHandler(string uri, int prot, string softId, IMsgBox msgBox, string splitStr = "&sup;") : base(uri, prot, softId, msgBox, splitStr) { }
 

@@ -116,6 +116,18 @@ namespace Socket.MsgHandler
         /// </summary>
         public event Action eventUpdateProclamation;
         /// <summary>
+        /// 遗漏分析
+        /// </summary>
+        public event Action<List<Omission>> eventReceiveOmissionAnalysisData;
+        /// <summary>
+        /// 热度排名
+        /// </summary>
+        public event Action<List<popularity>> eventReceivePopularityData;
+        /// <summary>
+        /// 首页数据
+        /// </summary>
+        public event Action<HomePageData> eventRecieveHomePageData;
+        /// <summary>
         /// QQ方案推送
         /// </summary>
         public event Action<nextPlan, List<PlanResult>, Tools.LotteryInformation> eventQQGroupPush;
@@ -206,6 +218,21 @@ namespace Socket.MsgHandler
             }
             if (title == "addLidList")// 添加QQ推送彩种成功
             {
+                return;
+            }
+            if (title == "GetOmissionAnalysis")
+            {
+                eventReceiveOmissionAnalysisData?.Invoke(Json<List<Omission>>(data));
+                return;
+            }
+            if (title == "GetPopularityData")
+            {
+                eventReceivePopularityData?.Invoke(Json<List<popularity>>(data));
+                return;
+            }
+            if (title == "GetHomePageData")
+            {
+                eventRecieveHomePageData?.Invoke(Json<HomePageData>(data));
                 return;
             }
             base.ReceiveAnalyticDataToView(data, title);
@@ -331,6 +358,33 @@ namespace Socket.MsgHandler
         public void SelectScoreEx()
         {
             _server.SelectScoreEx();
+        }
+
+        /// <summary>
+        /// 遗漏分析
+        /// </summary>
+        /// <param name="lotteryId">彩种ID</param>
+        /// <param name="planner">计划员</param>
+        /// <param name="phaseNum">期数</param>
+        public void GetOmissionAnalysis(string lotteryId, string planner, string phaseNum)
+        {
+            _server.GetOmissionAnalysis(lotteryId, planner, phaseNum);
+        }
+
+        /// <summary>
+        /// 热度排名
+        /// </summary>
+        public void GetPopularityData()
+        {
+            _server.GetPopularityData();
+        }
+
+        /// <summary>
+        /// 首页数据
+        /// </summary>
+        public void GetHomePageData()
+        {
+            _server.GetHomePageData();
         }
 
 

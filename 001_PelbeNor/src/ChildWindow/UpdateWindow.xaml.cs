@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using Socket.DataPackRecive;
-using Socket.DataPackSend;
 
 namespace PelbeNor.ChildWindow
 {

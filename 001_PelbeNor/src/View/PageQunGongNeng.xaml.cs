@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using PelbeNor.Common;
 using PelbeNor.API;
 using PelbeNor.FromControl;
-using Socket.zhushouKo;
 using Socket.DataPackRecive;
 
 namespace PelbeNor.View
