@@ -77,7 +77,7 @@ namespace PlanServer
             foreach (var lottery in lotteries)
             {
                 lottery.interval = drawSeconds > 0 ? drawSeconds : lottery.interval;
-                for (int i = 30; i > 0; i--)
+                for (int i = 29; i >= 0; i--)
                 {
                     lottery.DrawNext(start.AddSeconds(-i * lottery.interval));
                 }
@@ -155,10 +155,17 @@ namespace PlanServer
                     foreach (var frame in ServerRequests.Cut(text, Split))
                     {
                         int space = frame.IndexOf(' ');
-                        var request = space < 0 ? new JObject() : JObject.Parse(frame.Substring(space + 1));
                         lock (this)
                         {
-                            Handle(session, space < 0 ? frame : frame.Substring(0, space), request);
+                            try
+                            {
+                                Handle(session, space < 0 ? frame : frame.Substring(0, space), space < 0 ? new JObject() : JObject.Parse(frame.Substring(space + 1)));
+                            }
+                            catch (Exception e)
+                            {
+                                Console.WriteLine(e.Message);
+                                Msg(session, "请求有误");
+                            }
                         }
                     }
                 }

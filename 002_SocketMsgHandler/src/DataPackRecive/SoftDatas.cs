@@ -63,7 +63,6 @@ namespace Socket.DataPackRecive
         public string aliToken;
         public string clientId;
         public string parentTopic;
-        public string mqttHost;
         public int mqttPort;
     }
 
