@@ -123,6 +123,29 @@ namespace Tests
         }
 
         [Fact]
+        public async Task UploadedQrCodeEnablesThatWithdrawalChannel()
+        {
+            using var env = new Env();
+            var box = new TestMsgBox();
+            var api = await env.LoggedIn(box);
+            var uploads = new List<bool>();
+            var integral = new TaskCompletionSource<ReturnIntegral>();
+            api.eventUploadErWeiMa += ok => uploads.Add(ok);
+            api.eventReceiveReturnIntegral += i => integral.TrySetResult(i);
+            api.UploadErWeiMa("1", "not an image");
+            Assert.Equal("请上传微信或支付宝收款码图片", box.Next());
+            api.UploadErWeiMa("1", Convert.ToBase64String(new byte[] { 0x89, 0x50, 0x4E, 0x47 }));
+            Assert.Equal("二维码上传成功", box.Next());
+            api.GetReturnIntegral(api.token, api.UserName, "303");
+
+            var account = await Env.Wait(integral);
+            Assert.Equal(new[] { false, true }, uploads);
+            Assert.Equal("true", account.PayWechat);
+            Assert.Equal("false", account.PayAli);
+            Assert.Equal("data:image;base64,iVBORw==", account.payWechatUrl);
+        }
+
+        [Fact]
         public async Task ASecondLoginSendsTheFirstSessionAway()
         {
             using var env = new Env();

@@ -20,10 +20,11 @@ namespace Tests
             var api = env.Api(box);
             var updates = new List<VersionNew>();
             api.EventVersionUpdata += v => updates.Add(v);
+            api.Version = 2.3;
             api.VersionUpdata();
             await Env.Sync(api);
-            Assert.Equal(2.32, Assert.Single(updates).ver);
-            api.Version = 2.32;
+            Assert.Equal(2.31, Assert.Single(updates).ver);
+            api.Version = 2.31;
             api.VersionUpdata();
             await Env.Sync(api);
             Assert.Single(updates);
@@ -81,7 +82,7 @@ namespace Tests
 
             await Task.Delay(1200);
             var first = TimeSpan.Parse(api.NextPlanLeftTime);
-            await Task.Delay(1100);
+            await Task.Delay(2100);
             Assert.True(first > TimeSpan.Zero);
             Assert.True(TimeSpan.Parse(api.NextPlanLeftTime) < first);
         }

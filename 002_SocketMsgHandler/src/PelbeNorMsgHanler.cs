@@ -336,10 +336,10 @@ namespace Socket.MsgHandler
         /// <param name="notice">待修改的内容</param>
         public void updateProclamation(string notice)
         {
-            _server.updateProclamation(notice);
             // Kept only locally until the updateProclamation reply arrives; a second call before
-            // then overwrites it.
+            // then overwrites it. Stored before sending, so a quick reply finds it.
             this.notice = notice;
+            _server.updateProclamation(notice);
         }
 
         /// <summary>

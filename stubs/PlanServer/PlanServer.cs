@@ -337,6 +337,19 @@ namespace PlanServer
                     // Nobody under this account has paid, so there is no commission to list.
                     Send(s, title, new List<ReturnRecord>());
                     break;
+                case "UploadErWeiMa":
+                    var picture = V("image") ?? "";
+                    bool image = (V("type") == "1" || V("type") == "2") && Convert.TryFromBase64String(picture, new byte[picture.Length], out int size) && size > 0;
+                    if (image && V("type") == "1")
+                    {
+                        account.erWeiMaWechat = "data:image;base64," + picture;
+                    }
+                    else if (image)
+                    {
+                        account.erWeiMaAli = "data:image;base64," + picture;
+                    }
+                    Send(s, title, new { success = image, msg = image ? "二维码上传成功" : "请上传微信或支付宝收款码图片" });
+                    break;
                 case "Withdrawal":
                     Send(s, title, new { success = false, msg = "可提现余额不足" });
                     break;

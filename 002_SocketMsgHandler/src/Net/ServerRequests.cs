@@ -151,6 +151,7 @@ namespace Socket.Net
         public void GetReturnIntegral(string token, string userName, string softId) => Send("GetReturnIntegral", new { token, userName, softId });
         public void SubordinateUserReturnRecord() => Send("SubordinateUserReturnRecord", null);
         public void Withdrawal(string amount, string type) => Send("Withdrawal", new { amount, type });
+        public void UploadErWeiMa(string type, string image) => Send("UploadErWeiMa", new { type, image });
         public void withdrawalInfors() => Send("withdrawalInfors", null);
         public void GetSubordinateUser() => Send("GetSubordinateUser", null);
         public void version() => Send("version", null);

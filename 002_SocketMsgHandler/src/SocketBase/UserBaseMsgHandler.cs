@@ -67,6 +67,7 @@ namespace Socket.SocketBase
         public event Action eventReceiveWithdrawal;
         public event Action<List<WithdrawalInfors>> eventReceivewithdrawalInfors;
         public event Action<List<SubordinateUser>> eventReceiveSubordinateUser;
+        public event Action<bool> eventUploadErWeiMa;
 
         protected UserBaseMsgHandler(string uri, int prot, string softId, IMsgBox msgBox, string splitStr = "&sup;")
         {
@@ -154,6 +155,9 @@ namespace Socket.SocketBase
                     break;
                 case "rechargeCode":
                     ReceiveRechargeCode(data);
+                    break;
+                case "UploadErWeiMa":
+                    eventUploadErWeiMa?.Invoke(ShowResult(data).success);
                     break;
                 case "Withdrawal":
                     if (ShowResult(data).success)
@@ -273,6 +277,14 @@ namespace Socket.SocketBase
         public void Withdrawal(string amount, string type)
         {
             _server.Withdrawal(amount, type);
+        }
+
+        /// <summary>
+        /// 上传收款二维码，type 1为微信，2为支付宝，image为图片的base64
+        /// </summary>
+        public void UploadErWeiMa(string type, string image)
+        {
+            _server.UploadErWeiMa(type, image);
         }
 
         /// <summary>
