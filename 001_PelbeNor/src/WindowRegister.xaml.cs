@@ -45,6 +45,7 @@ namespace PelbeNor
             string content = "重发：" + countTime;
             SendYZM.Content = content;
             timer.IsEnabled = true;
+            App.PelbeNorApi.sendVertifyCode(App.soft_id, phoneNumber.Text);
         }
         private void Hyperlink_Click(object sender, RoutedEventArgs e)
         {

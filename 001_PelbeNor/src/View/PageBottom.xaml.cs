@@ -28,6 +28,8 @@ namespace PelbeNor.View
         {
             App.PelbeNorApi.eventBuyRechangeCode -= PelbeNorApi_eventBuyRechangeCode;
             App.PelbeNorApi.eventBuyRechangeCode += PelbeNorApi_eventBuyRechangeCode;
+            App.PelbeNorApi.eventRechargeSuccess -= PelbeNorApi_eventRechargeSuccess;
+            App.PelbeNorApi.eventRechargeSuccess += PelbeNorApi_eventRechargeSuccess;
             App.PelbeNorApi.buyRechangeCode();
         }
 
@@ -35,7 +37,7 @@ namespace PelbeNor.View
         {
             PelbeNor.API.ThreadHelper.ViewThreadExecute(() =>
             {
-                ((MainWindow)Window.GetWindow(this).Content).LeftTime.Text = App.PelbeNorApi.StrReTime;
+                ((MainWindow)Window.GetWindow(this)).LeftTime.Text = App.PelbeNorApi.StrReTime;
             });
         }
 

@@ -3,7 +3,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using PelbeNor.Control;
 
 namespace PelbeNor.View
 {

@@ -15,7 +15,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using PelbeNor.Control;
 using PelbeNor.API;
 using Socket.DataPackRecive;
 

@@ -21,9 +21,7 @@ using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using PelbeNor.API;
 using PelbeNor.ChildWindow;
-using PelbeNor.Control;
 using PelbeNor.Model;
-using PelbeNor.Tools;
 using System.Media;
 using System.Windows.Threading;
 

@@ -17,7 +17,6 @@ using PelbeNor.API;
 using Socket.DataPackRecive;
 using PelbeNor.ChildWindow;
 using System.Windows.Threading;
-using PelbeNor.FromControl.Control;
 using PelbeNor.FromControl;
 using PelbeNor.Common;
 

@@ -1,0 +1,11 @@
+namespace PelbeNor.ViewModel
+{
+    /// <summary>
+    /// ViewModels 注册表的键
+    /// </summary>
+    public enum ViewModelEnum
+    {
+        MainWindowViewModel,
+        WindowLoginViewModel
+    }
+}
