@@ -141,34 +141,23 @@ namespace PlanServer
 
         private void Read(Session session)
         {
-            var decoder = Encoding.UTF8.GetDecoder();
-            var buffer = new byte[8192];
-            var chars = new char[8192];
-            var text = new StringBuilder();
             try
             {
-                var stream = session.tcp.GetStream();
-                int count;
-                while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
+                ServerRequests.ReadFrames(session.tcp.GetStream(), Split, (title, body) =>
                 {
-                    text.Append(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
-                    foreach (var frame in ServerRequests.Cut(text, Split))
+                    lock (this)
                     {
-                        int space = frame.IndexOf(' ');
-                        lock (this)
+                        try
                         {
-                            try
-                            {
-                                Handle(session, space < 0 ? frame : frame.Substring(0, space), space < 0 ? new JObject() : JObject.Parse(frame.Substring(space + 1)));
-                            }
-                            catch (Exception e)
-                            {
-                                Console.WriteLine(e.Message);
-                                Msg(session, "请求有误");
-                            }
+                            Handle(session, title, body == "" ? new JObject() : JObject.Parse(body));
+                        }
+                        catch (Exception e)
+                        {
+                            Console.WriteLine(e.Message);
+                            Msg(session, "请求有误");
                         }
                     }
-                }
+                });
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException)
             {

@@ -8,6 +8,7 @@
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -65,43 +66,11 @@ namespace Socket.Net
             }
         }
 
-        /// <summary>
-        /// 断开TCP连接
-        /// </summary>
-        public void Close()
-        {
-            lock (this)
-            {
-                tcp?.Close();
-                tcp = null;
-            }
-        }
-
         private void Read(object state)
         {
-            var netStream = (NetworkStream)state;
-            var decoder = Encoding.UTF8.GetDecoder();
-            var buffer = new byte[8192];
-            var chars = new char[8192];
-            var text = new StringBuilder();
             try
             {
-                int count;
-                while ((count = netStream.Read(buffer, 0, buffer.Length)) > 0)
-                {
-                    text.Append(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
-                    foreach (var frame in Cut(text, splitStr))
-                    {
-                        try
-                        {
-                            Dispatch(frame);
-                        }
-                        catch (Exception)
-                        {
-                            // A reply that fails to parse or a failing handler does not end the link.
-                        }
-                    }
-                }
+                ReadFrames((NetworkStream)state, splitStr, Dispatch);
             }
             catch (Exception)
             {
@@ -110,33 +79,45 @@ namespace Socket.Net
         }
 
         /// <summary>
-        /// 取出所有完整的帧，剩余的不完整部分留在text中
+        /// 读到连接关闭为止：按分隔符切帧，在第一个空格处分开标题和数据
         /// </summary>
-        public static List<string> Cut(StringBuilder text, string splitStr)
+        public static void ReadFrames(Stream stream, string splitStr, Action<string, string> frame)
         {
-            var frames = new List<string>();
-            var all = text.ToString();
-            int start = 0, end;
-            while ((end = all.IndexOf(splitStr, start, StringComparison.Ordinal)) >= 0)
+            var decoder = Encoding.UTF8.GetDecoder();
+            var buffer = new byte[8192];
+            var chars = new char[8192];
+            var text = new StringBuilder();
+            int count;
+            while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
             {
-                frames.Add(all.Substring(start, end - start));
-                start = end + splitStr.Length;
+                text.Append(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
+                var all = text.ToString();
+                int start = 0, end;
+                while ((end = all.IndexOf(splitStr, start, StringComparison.Ordinal)) >= 0)
+                {
+                    int space = all.IndexOf(' ', start, end - start);
+                    frame(all.Substring(start, (space < 0 ? end : space) - start), space < 0 ? "" : all.Substring(space + 1, end - space - 1));
+                    start = end + splitStr.Length;
+                }
+                text.Remove(0, start);
             }
-            text.Remove(0, start);
-            return frames;
         }
 
-        private void Dispatch(string frame)
+        private void Dispatch(string title, string data)
         {
-            int space = frame.IndexOf(' ');
-            string title = space < 0 ? frame : frame.Substring(0, space);
-            string data = space < 0 ? "" : frame.Substring(space + 1);
-            if (title == "quitLogin")
+            try
             {
-                eventQuitLogin?.Invoke();
-                return;
+                if (title == "quitLogin")
+                {
+                    eventQuitLogin?.Invoke();
+                    return;
+                }
+                eventReceive?.Invoke(title, data);
             }
-            eventReceive?.Invoke(title, data);
+            catch (Exception)
+            {
+                // A reply that fails to parse or a failing handler does not end the link.
+            }
         }
 
         public void login(string username, string password, string softId) => Send("login", new { username, password, softId });
