@@ -31,7 +31,7 @@ namespace PlanServer
     {
         public TcpClient tcp;
         public Account account;
-        public string token, clientId, softId;
+        public string token, clientId;
         public List<int> pushLids = new List<int>();
     }
 
@@ -40,7 +40,7 @@ namespace PlanServer
         public const string Split = "&sup;";
         public const string ParentTopic = "plan";
 
-        private readonly int tcpPort, mqttPort;
+        private readonly int mqttPort;
         private readonly JObject data;
         private readonly TcpListener listener;
         private readonly MqttServer broker;
@@ -67,7 +67,6 @@ namespace PlanServer
         /// <param name="drawSeconds">draw interval for every lottery; 0 keeps the data file's</param>
         public PlanServer(int tcpPort, int mqttPort, int drawSeconds = 0)
         {
-            this.tcpPort = tcpPort;
             this.mqttPort = mqttPort;
             data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "plandata.json")));
             lotteries = data["lotteries"].ToObject<List<Lottery>>();
@@ -415,7 +414,6 @@ namespace PlanServer
                 o.account = null;
             });
             s.account = account;
-            s.softId = softId;
             softIds.Add(softId);
             s.token = Guid.NewGuid().ToString("N");
             s.clientId = "c" + counter++;
