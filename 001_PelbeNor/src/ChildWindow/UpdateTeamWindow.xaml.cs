@@ -16,6 +16,25 @@ namespace PelbeNor.ChildWindow
         public UpdateTeamWindow()
         {
             InitializeComponent();
+            App.PelbeNorApi.EventGroupItemsLoadComPletion += PelbeNorApi_EventGroupItemsLoadComPletion;
+            Closed += (s, e) => App.PelbeNorApi.EventGroupItemsLoadComPletion -= PelbeNorApi_EventGroupItemsLoadComPletion;
+            App.PelbeNorApi.FoundQunList();
+        }
+
+        private void PelbeNorApi_EventGroupItemsLoadComPletion(System.Collections.Generic.List<FoundQunList> list)
+        {
+            ThreadHelper.ViewThreadExecute(() => QunList.ItemsSource = list);
+        }
+
+        /// <summary>
+        /// 开通选中的群套餐，成功后软件续费页刷新群配额
+        /// </summary>
+        private void Open_Click(object sender, RoutedEventArgs e)
+        {
+            if (QunList.SelectedItem is FoundQunList meal)
+            {
+                App.PelbeNorApi.exchangeQun(meal.mealid);
+            }
         }
 
         private void CloseButton_Click(object sender, RoutedEventArgs e)

@@ -56,6 +56,11 @@ namespace Socket.DataPackRecive
         public string mealid;
         public string title;
         public string quota;
+
+        public override string ToString()
+        {
+            return title;
+        }
     }
 
     /// <summary>
