@@ -53,6 +53,7 @@ namespace PelbeNor.Model
         public string ToStringToView()
         {
             var text = new StringBuilder();
+            lock (this)
             foreach (var plan in plans)
             {
                 text.AppendLine("【" + plan.planname + "】");

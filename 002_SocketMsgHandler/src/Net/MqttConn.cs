@@ -16,6 +16,7 @@ namespace Socket.Net
         private readonly MqttInit init;
         private MqttClient client;
         private bool closing;
+        private System.Threading.Timer retry;
 
         /// <summary>
         /// 当前订阅的主题
@@ -62,7 +63,7 @@ namespace Socket.Net
             catch (Exception)
             {
                 // Connection refused or broker unreachable: ask for a new connection in 5 s.
-                new System.Threading.Timer(_ => Lost(c), null, 5000, System.Threading.Timeout.Infinite);
+                retry = new System.Threading.Timer(_ => Lost(c), null, 5000, System.Threading.Timeout.Infinite);
             }
         }
 
