@@ -100,6 +100,19 @@ namespace Tests
             return await LoggedIn(Api(box), box, phone);
         }
 
+        /// <summary>
+        /// Logs in and gives the account an hour: paid time exists only through test code.
+        /// </summary>
+        public async Task<PelbeNorMsgHanler> Paid(TestMsgBox box)
+        {
+            var api = await LoggedIn(box);
+            lock (Server)
+            {
+                Server.accounts[0].expire = DateTime.Now.AddHours(1);
+            }
+            return api;
+        }
+
         public void Dispose()
         {
             Server.Stop();

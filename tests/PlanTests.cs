@@ -91,7 +91,7 @@ namespace Tests
         public async Task PlanResultsReachTheEventsTheSelectionCallsFor()
         {
             using var env = new Env();
-            var api = await env.LoggedIn(new TestMsgBox());
+            var api = await env.Paid(new TestMsgBox());
             api.lotteryId = "1";
             var all = new TaskCompletionSource<List<PlanResult>>();
             var one = new TaskCompletionSource<List<PlanResult>>();
@@ -120,10 +120,26 @@ namespace Tests
         }
 
         [Fact]
+        public async Task AnAccountWithNoTimeIsRefusedPlanResults()
+        {
+            using var env = new Env();
+            var box = new TestMsgBox();
+            var api = await env.LoggedIn(box);
+            api.lotteryId = "1";
+            int results = 0;
+            api.EventAllPlanResultLoadComPletion += r => results++;
+            api.EventPlanResultLoadComPletion += (r, names) => results++;
+            api.GetOnePlanResult("3", "计划员一号", "万位定胆", false);
+            Assert.Equal("账户已到期，请购买后使用！", box.Next());
+            await Task.Delay(1000);
+            Assert.Equal(0, results);
+        }
+
+        [Fact]
         public async Task DirectPlanTextSurvivesTheSplitAtTheFirstSpace()
         {
             using var env = new Env();
-            var api = await env.LoggedIn(new TestMsgBox());
+            var api = await env.Paid(new TestMsgBox());
             api.lotteryId = "2";
             var all = new TaskCompletionSource<List<PlanResult>>();
             api.EventAllPlanResultLoadComPletion += r => all.TrySetResult(r);
@@ -136,7 +152,7 @@ namespace Tests
         public async Task ANewDrawOverMqttBringsTheDrawAndFreshResults()
         {
             using var env = new Env(2);
-            var api = await env.LoggedIn(new TestMsgBox());
+            var api = await env.Paid(new TestMsgBox());
             var draws = new List<nextPlan>();
             var results = new List<List<PlanResult>>();
             var fresh = new TaskCompletionSource<bool>();
@@ -161,7 +177,7 @@ namespace Tests
         {
             using var env = new Env();
             env.Server.tokenLifetime = TimeSpan.FromSeconds(3);
-            var api = await env.LoggedIn(new TestMsgBox());
+            var api = await env.Paid(new TestMsgBox());
             env.Server.tokenLifetime = TimeSpan.FromHours(1);
             for (int i = 0; i < 150 && !Renewed(env, api.ClientId); i++)
             {
@@ -189,7 +205,7 @@ namespace Tests
         public async Task HomePageOmissionAndPopularity()
         {
             using var env = new Env();
-            var api = await env.LoggedIn(new TestMsgBox());
+            var api = await env.Paid(new TestMsgBox());
             var home = new TaskCompletionSource<HomePageData>();
             var omission = new TaskCompletionSource<List<Omission>>();
             var popularity = new TaskCompletionSource<List<popularity>>();

@@ -85,7 +85,7 @@ namespace Tests
         {
             using var env = new Env(2);
             var box = new TestMsgBox();
-            var api = await env.LoggedIn(box);
+            var api = await env.Paid(box);
             api.lotteryId = "1";
             var pushes = new BlockingCollection<(nextPlan draw, List<PlanResult> plans, LotteryInformation lottery)>();
             api.eventQQGroupPush += (draw, plans, lottery) => pushes.Add((draw, plans, lottery));

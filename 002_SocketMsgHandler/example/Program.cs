@@ -4,6 +4,7 @@
  *   Example <host> <tcp port> <phone> <sms code>  registers, logs in (the code is the first
  *                                                 password) and prints lotteries, planners, the
  *                                                 current draw with its history and one plan
+ *                                                 (refused for an account with no paid time)
  */
 using Socket.MsgHandler;
 using Socket.SocketBase;

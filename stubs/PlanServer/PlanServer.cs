@@ -3,8 +3,8 @@
  * server and an MQTTnet broker, both on 127.0.0.1, speaking the protocol the Socket library
  * speaks: "<title> <json>&sup;" both ways over TCP, and the broker topics the handlers read. It
  * keeps everything in memory and computes every answer from its input, its state and the data file
- * beside it. Licence, billing and expiry stay in force: accounts have no paid time, recharge codes
- * and group packages are refused, and no withdrawal finds a balance.
+ * beside it. Licence, billing and expiry stay in force: accounts have no paid time, plan results go only
+ * to accounts with time left, recharge codes and group packages are refused, and no withdrawal finds a balance.
  */
 using MQTTnet;
 using MQTTnet.Protocol;
@@ -369,6 +369,11 @@ namespace PlanServer
                     }
                     break;
                 case "getPlanInfoMQTT":
+                    if (account.expire <= DateTime.Now)
+                    {
+                        Msg(s, "账户已到期，请购买后使用！");
+                        break;
+                    }
                     PlanInfo(s, lottery, V("planer"), JsonConvert.DeserializeObject<List<string>>(V("planname")), V("phasecount"), (bool)r["allDay"]);
                     break;
                 case "GetOmissionAnalysis":
