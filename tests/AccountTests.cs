@@ -30,12 +30,7 @@ namespace Tests
         {
             using var env = new Env();
             var box = new TestMsgBox();
-            var api = await env.LoggedIn(box);
-            lock (env.Server)
-            {
-                // Paid time exists only through test code.
-                env.Server.accounts[0].expire = DateTime.Now.AddMinutes(90);
-            }
+            var api = await env.Paid(box, 90);
             api.UserLeftTime();
             await Env.Sync(api);
 

@@ -101,14 +101,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// Logs in and gives the account an hour: paid time exists only through test code.
+        /// Logs in and gives the account paid time, which exists only through test code.
         /// </summary>
-        public async Task<PelbeNorMsgHanler> Paid(TestMsgBox box)
+        public async Task<PelbeNorMsgHanler> Paid(TestMsgBox box, int minutes = 60)
         {
             var api = await LoggedIn(box);
             lock (Server)
             {
-                Server.accounts[0].expire = DateTime.Now.AddHours(1);
+                Server.accounts[0].expire = DateTime.Now.AddMinutes(minutes);
             }
             return api;
         }
