@@ -4,6 +4,7 @@ using Socket.MsgHandler;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
@@ -85,6 +86,13 @@ namespace Tests
             await Task.Delay(2100);
             Assert.True(first > TimeSpan.Zero);
             Assert.True(TimeSpan.Parse(api.NextPlanLeftTime) < first);
+
+            // Switching lottery asks again; the countdown timer of the first request stops.
+            var timer = typeof(HaoYunLaiMsgHandler).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance);
+            var old = (System.Timers.Timer)timer.GetValue(api);
+            api.GetHisToryPlanAndNewPlan(null, null);
+            Assert.False(old.Enabled);
+            Assert.True(((System.Timers.Timer)timer.GetValue(api)).Enabled);
         }
 
         [Fact]

@@ -272,10 +272,11 @@ namespace Socket.MsgHandler
         /// <param name="planner"></param>
         public void GetHisToryPlanAndNewPlan(string phasecount, string planner)
         {
-            // Requests the current draw and the history for lotteryId, then starts a one-second
-            // timer that keeps NextPlanLeftTime current.
+            // Requests the current draw and the history for lotteryId, then replaces the
+            // one-second timer that keeps NextPlanLeftTime current.
             _server.newPlay(lotteryId);
             _server.historyPlay(lotteryId);
+            timer?.Dispose();
             timer = new System.Timers.Timer();
             timer.Elapsed += new System.Timers.ElapsedEventHandler(Timer_Elapsed);
             timer.Interval = 1000; //设置时间间隔
