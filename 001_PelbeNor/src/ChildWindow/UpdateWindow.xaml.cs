@@ -65,8 +65,9 @@ namespace PelbeNor.ChildWindow
         {
 
             WebClient webClient = new WebClient();
-            webClient.DownloadFileAsync(new Uri(url), AppDomain.CurrentDomain.BaseDirectory + "\\updata.tmp");
             webClient.DownloadProgressChanged += DownloadChange;
+            webClient.DownloadFileCompleted += DownloadCompleted;
+            webClient.DownloadFileAsync(new Uri(url), AppDomain.CurrentDomain.BaseDirectory + "\\updata.tmp");
             webClient.Dispose();
             Process.GetProcessesByName("UpdateApplication").ToList().ForEach(a =>
             {
@@ -84,11 +85,16 @@ namespace PelbeNor.ChildWindow
         private void DownloadChange(object sender, DownloadProgressChangedEventArgs e)
         {
             progressBar1.Value = e.ProgressPercentage;
-            if (progressBar1.Value == 100)
-            {
-                DownloadSuccess = true;
-                this.Close();
-            }
+        }
+        /// <summary>
+        /// 下载结束：文件写完且无错误才算成功
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void DownloadCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+        {
+            DownloadSuccess = e.Error == null && !e.Cancelled;
+            this.Close();
         }
         /// <summary>
         /// 释放资源文件
@@ -97,7 +103,7 @@ namespace PelbeNor.ChildWindow
         /// <param name="temp"></param>
         public static void ResourceFileRelease(string fileName, out string temp)
         {
-            Stream stream = LoadResourceDll.WriterResource(fileName);
+            using Stream stream = LoadResourceDll.WriterResource(fileName);
             if (stream == null)
             { temp = null; return; }
             byte[] bytes = new byte[stream.Length];
