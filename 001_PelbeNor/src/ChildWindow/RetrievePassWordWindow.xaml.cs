@@ -30,6 +30,7 @@ namespace PelbeNor.ChildWindow
             InitializeComponent();
             this.Loaded += RetrievePassWordWindow_Loaded;
             App.PelbeNorApi.eventRetrievePassWordForPhone += PelbeNorApi_eventRetrievePassWordForPhone;
+            this.Closed += (s, e) => App.PelbeNorApi.eventRetrievePassWordForPhone -= PelbeNorApi_eventRetrievePassWordForPhone;
         }
 
         /// <summary>
@@ -89,14 +90,6 @@ namespace PelbeNor.ChildWindow
 
         private void SendVertifyCode_Click(object sender, RoutedEventArgs e)
         {
-            // The button is disabled and the countdown is started before the phone number is
-            // checked.
-            sendVertifyCode.IsEnabled = false;
-            countTime = 60;
-            string time = "重发：" + countTime.ToString();
-            sendVertifyCode.Content = time;
-            timer.IsEnabled = true;
-
             string phoneNum = Phone.Text;
             if (phoneNum == null)
             {
@@ -110,6 +103,13 @@ namespace PelbeNor.ChildWindow
                 MessageBox.Show("请输入正确的电话号码!");
                 return;
             }
+            // The button is disabled and the countdown is started only once the phone number has
+            // passed the checks.
+            sendVertifyCode.IsEnabled = false;
+            countTime = 60;
+            string time = "重发：" + countTime.ToString();
+            sendVertifyCode.Content = time;
+            timer.IsEnabled = true;
             App.PelbeNorApi.sendVertifyCode(App.soft_id, phoneNum);
         }
 

@@ -21,6 +21,7 @@ namespace PelbeNor.ChildWindow
         {
             InitializeComponent();
             this.Loaded += SubuserWindow_Loaded;
+            this.Closed += (s, e) => App.PelbeNorApi.eventReceiveSubordinateUser -= PelbeNorApi_eventReceiveSubordinateUser;
           }
 
         void SubuserWindow_Loaded(object sender, RoutedEventArgs e)

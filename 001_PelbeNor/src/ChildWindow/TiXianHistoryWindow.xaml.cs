@@ -41,6 +41,7 @@ namespace PelbeNor.ChildWindow
         {
             InitializeComponent();
             Loaded += TiXianHistoryWindow_Loaded;
+            Closed += (s, e) => App.PelbeNorApi.eventReceivewithdrawalInfors -= PelbeNorApi_eventReceivewithdrawalInfors1;
         }
 
         private void TiXianHistoryWindow_Loaded(object sender, RoutedEventArgs e)

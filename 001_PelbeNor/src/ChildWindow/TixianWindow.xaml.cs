@@ -17,6 +17,13 @@ namespace PelbeNor.ChildWindow
         {
             InitializeComponent();
             Loaded += TixianWindow_Loaded;
+            Closed += TixianWindow_Closed;
+        }
+
+        private void TixianWindow_Closed(object sender, System.EventArgs e)
+        {
+            App.PelbeNorApi.eventReceiveWithdrawal -= PelbeNorApi_eventReceiveWithdrawal;
+            App.PelbeNorApi.eventReceiveReturnIntegral -= PelbeNorApi_eventReceiveReturnIntegral;
         }
 
         private void TixianWindow_Loaded(object sender, RoutedEventArgs e)
