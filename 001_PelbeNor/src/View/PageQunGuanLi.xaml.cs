@@ -187,6 +187,9 @@ namespace PelbeNor.View
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
             int userIndex = userList.SelectedIndex;
+            // The menu also opens over the list's empty area, where no row is selected.
+            if (userIndex < 0)
+                return;
             if (userIndex == 0)
             {
                 MessageBox.Show("不能设置群主权限！");
@@ -237,6 +240,9 @@ namespace PelbeNor.View
         private void MenuItem_Click_2(object sender, RoutedEventArgs e)
         {
             int userIndex = userList.SelectedIndex;
+            // The menu also opens over the list's empty area, where no row is selected.
+            if (userIndex < 0)
+                return;
             if (userIndex == 0)
             {
                 MessageBox.Show("不能设置群主权限！");
@@ -293,6 +299,9 @@ namespace PelbeNor.View
             string users = "";
             foreach (var item in checkedItem)
             {
+                // Index 0 is the owner row, which is never deleted here.
+                if (item == 0)
+                    continue;
                 users += personnels[item].id + ",";
             }
 
