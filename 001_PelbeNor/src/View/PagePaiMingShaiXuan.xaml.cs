@@ -64,9 +64,6 @@ namespace PelbeNor.View
                 Thread.Sleep(300);
                 isLoadedFirst = false;
             }
-            // Subscribed before any request goes out; the handler removes itself after one reply.
-            App.PelbeNorApi.eventReceiveOmissionAnalysisData += PelbeNorApi_eventReceiveOmissionAnalysisData;
-
             if (PhaseCount.ItemsSource == null || paiMingLotteryIds_Data == null || paiMingPlanner_Data == null)
             {
                 // Ten entries, mapped by getPhaseNum to "1" through "10" by position.
@@ -78,6 +75,9 @@ namespace PelbeNor.View
             // stay empty.
             if (PhaseCount.ItemsSource != null && paiMingLotteryIds_Data.Count != 0 && paiMingPlanner_Data.Count != 0)
             {
+                // Subscribed before the request goes out; the handler removes itself after one
+                // reply.
+                App.PelbeNorApi.eventReceiveOmissionAnalysisData += PelbeNorApi_eventReceiveOmissionAnalysisData;
                 loadLotteryAndPlanner();
             }
         }
@@ -136,13 +136,17 @@ namespace PelbeNor.View
                 lottery.Add(item.Lottery_name);
             }
 
-            Lottery.ItemsSource = lottery;
+            // Filled once: filling selects the first name, and on a reload Lottery_SelectionChanged
+            // would then overwrite selectedLottery before it is restored below.
+            if (Lottery.ItemsSource == null)
+                Lottery.ItemsSource = lottery;
 
             if (selectedLottery == null)
             {
                 // Safe to index because the caller checks that the lottery list is not empty.
                 selectedLottery = lottery[0];
             }
+            Lottery.SelectedItem = selectedLottery;
 
             // Goes from lottery name to id to that lottery's planners; assumes the name exists in
             // both lists, as List.Find returns null otherwise.
@@ -208,6 +212,10 @@ namespace PelbeNor.View
         {
             // The selected row is the showRateData object bound into the list.
             showRateData selectedData = (showRateData)this.userList.SelectedItem;
+            if (selectedData == null)
+            {
+                return;
+            }
 
             string theLottery = this.Lottery.SelectedItem.ToString();
             string thePlanner = this.Planner.SelectedItem.ToString();

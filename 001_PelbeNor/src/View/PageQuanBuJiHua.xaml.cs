@@ -2,8 +2,9 @@
  * Drives a lottery-forecast page: the constructor fills the option lists, and InitFunc starts a
  * countdown timer, subscribes to the App.PelbeNorApi load events and requests the lottery list and
  * the planners. The lottery-list callback fills LotteryComboBox and sets the API's lotteryId to
- * the first lottery. The planner callback builds the plan tabs and loads the newest and past
- * draws, and it reads lotteryIds_Data[0], so it relies on the lottery list having arrived first.
+ * the first lottery. The planner callback builds the plan tabs of the first lottery and loads the
+ * newest and past draws; before the lottery list arrives it builds no tabs, and the lottery list's
+ * selection change builds them.
  * Toggling a plan button raises eventPlanCheck or eventCancelCheck, whose handlers request one
  * plan's result or drop it. Results land in the shared static planData, whose PlanDataChange event
  * redraws the text box; planData is locked whenever it is changed.
@@ -228,7 +229,8 @@ namespace PelbeNor.View
             }
             Planner_Data = obj;
             ThreadHelper.ViewThreadExecute(loadPlan);
-            var planTemp = Planner_Data.Find(i => i.lotteryId == lotteryIds_Data[0].Lottery_id).lotteryData.planname;
+            // Finds nothing before the lottery list arrives; its selection change loads the plans.
+            var planTemp = Planner_Data.Find(i => i.lotteryId == lotteryIds_Data.FirstOrDefault()?.Lottery_id)?.lotteryData.planname;
             Thread.Sleep(200);
             ThreadHelper.ViewThreadExecute(() =>
             {
@@ -370,7 +372,7 @@ namespace PelbeNor.View
             string lotteryID = "";
             foreach (var lotteryId in lotteryIds_Data)
             {
-                if (lotteryComboBoxSelectedValue.Equals(lotteryId.Lottery_name))
+                if (lotteryId.Lottery_name == lotteryComboBoxSelectedValue)
                 {
                     lotteryID = lotteryId.Lottery_id;
                 }
@@ -748,9 +750,9 @@ namespace PelbeNor.View
         }
 
         /// <summary>
-        /// Records the plan key and asks for that one plan's result over the selected periods; the
-        /// result comes back through OnEventPlanResultLoadComPletion, and any exception from the
-        /// request is swallowed.
+        /// Asks for that one plan's result over the selected periods and records the plan key once
+        /// the request is sent; the result comes back through OnEventPlanResultLoadComPletion, and
+        /// any exception from the request is swallowed.
         /// </summary>
         private void Plan_eventPlanCheck(string obj)
         {
@@ -758,8 +760,6 @@ namespace PelbeNor.View
             {
                 return;
             }
-
-            AllPlanRef.Add(obj);
 
             var phasenum = getPhaseNum();
 
@@ -771,6 +771,7 @@ namespace PelbeNor.View
                     return;
                 }
                 App.PelbeNorApi.GetOnePlanResult(phasenum ?? "1", PlanComboBox.SelectedItem.ToString(), obj,isAllDay);
+                AllPlanRef.Add(obj);
             }
             catch
             {
@@ -884,8 +885,8 @@ namespace PelbeNor.View
         /// <summary>
         /// Available only when UserExpiryFor2Hours is false. Turns on all-day mode, shows
         /// AllDayPlan at width 123 with the on item selected, hides this button and requests the
-        /// current plan type again. Selecting index 0 raises AllDayPlan_SelectionChanged, which
-        /// ignores that index.
+        /// current plan type again, if one is selected. Selecting index 0 raises
+        /// AllDayPlan_SelectionChanged, which ignores that index.
         /// </summary>
         private void ShowAllDayPlan_Click(object sender, RoutedEventArgs e)
         {
@@ -902,14 +903,17 @@ namespace PelbeNor.View
                 this.AllDayPlan.SelectedIndex = 0;
                 ShowAllDayPlan.Visibility = Visibility.Collapsed;
                 var phasenum = getPhaseNum();
-                App.PelbeNorApi.GetPlanResult(phasenum, PlanComboBox.SelectedItem.ToString(), isAllDay);
+                if (PlanComboBox.SelectedItem != null)
+                {
+                    App.PelbeNorApi.GetPlanResult(phasenum, PlanComboBox.SelectedItem.ToString(), isAllDay);
+                }
 
             });
         }
 
         /// <summary>
         /// Choosing index 1 reverses ShowAllDayPlan_Click: it collapses the box to width 0, shows
-        /// the button again and requests results without all-day mode.
+        /// the button again and requests results without all-day mode, if a plan type is selected.
         /// </summary>
         private void AllDayPlan_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -921,7 +925,10 @@ namespace PelbeNor.View
                     this.AllDayPlan.Width = 0;
                     ShowAllDayPlan.Visibility = Visibility.Visible;
                     var phasenum = getPhaseNum();
-                    App.PelbeNorApi.GetPlanResult(phasenum, PlanComboBox.SelectedItem.ToString(), isAllDay);
+                    if (PlanComboBox.SelectedItem != null)
+                    {
+                        App.PelbeNorApi.GetPlanResult(phasenum, PlanComboBox.SelectedItem.ToString(), isAllDay);
+                    }
 
                 });
             }
@@ -937,6 +944,10 @@ namespace PelbeNor.View
             var reg = new Regex(@"(\d{2,3} ){40,600}");
             var matchs = reg.Matches(planDataShow.Text);
             var count = matchs.Count;
+            if (count == 0)
+            {
+                return;
+            }
             Clipboard.SetText(matchs[count-1].Groups[0].Value);
             MessageBox.Show("复制号码成功");
         }

@@ -67,9 +67,6 @@ namespace PelbeNor.View
                 Thread.Sleep(300);
                 isLoadedFirst = false;
             }
-            // The handler removes itself after one reply, so each request must subscribe again
-            // before it is sent.
-            App.PelbeNorApi.eventReceiveOmissionAnalysisData += PelbeNorApi_eventReceiveOmissionAnalysisData;
             // The combo boxes are filled and the shared lists copied only while something is still
             // missing; later loads keep the earlier sources and selections.
             if (PhaseCount.ItemsSource == null || Sort.ItemsSource == null || yiLouLotteryIds_Data == null || yiLouPlanner_Data == null)
@@ -85,6 +82,9 @@ namespace PelbeNor.View
             // only when both shared lists have entries.
             if (PhaseCount.ItemsSource != null && Sort.ItemsSource != null && yiLouLotteryIds_Data.Count != 0 && yiLouPlanner_Data.Count != 0)
             {
+                // The handler removes itself after one reply, so each request must subscribe again
+                // before it is sent.
+                App.PelbeNorApi.eventReceiveOmissionAnalysisData += PelbeNorApi_eventReceiveOmissionAnalysisData;
                 loadLotteryAndPlanner();
             }
         }
@@ -98,51 +98,55 @@ namespace PelbeNor.View
         public void PelbeNorApi_eventReceiveOmissionAnalysisData(List<Omission> obj)
         {
             this.Dispatcher.Invoke(() => { Cover.Visibility = Visibility.Hidden; });
-            int i = 1;
-            showDataG.Clear();
-            showDataZ.Clear();
-            showDataGL.Clear();
+            // showList reads these lists on the UI thread, so they are refilled under the same lock.
+            lock (showDataZ)
+            {
+                int i = 1;
+                showDataG.Clear();
+                showDataZ.Clear();
+                showDataGL.Clear();
 
-            foreach (var item in obj)
-            {
-                var localData1 = new localData();
-                var localData2 = new localData();
-                var localData3 = new localData();
+                foreach (var item in obj)
+                {
+                    var localData1 = new localData();
+                    var localData2 = new localData();
+                    var localData3 = new localData();
 
-                localData1.JHMC = item.planName; localData2.JHMC = localData1.JHMC; localData3.JHMC = localData1.JHMC;
-                // Keeps all but the last nine characters of updateTime, so updateTime must be at
-                // least nine characters long.
-                localData1.GXSJ = item.updateTime.Substring(0, item.updateTime.Length - 9); localData2.GXSJ = localData1.GXSJ; localData3.GXSJ = localData1.GXSJ;
-                localData1.LZ = item.maxWin; localData2.LZ = localData1.LZ; localData3.LZ = localData1.LZ;
-                localData1.LG = item.maxFail; localData2.LG = localData1.LG; localData3.LG = localData1.LG;
-                localData1.ZJGL = item.winProbability + "%"; localData2.ZJGL = localData1.ZJGL; localData3.ZJGL = localData1.ZJGL;
+                    localData1.JHMC = item.planName; localData2.JHMC = localData1.JHMC; localData3.JHMC = localData1.JHMC;
+                    // Keeps all but the last nine characters of updateTime, so updateTime must be at
+                    // least nine characters long.
+                    localData1.GXSJ = item.updateTime.Substring(0, item.updateTime.Length - 9); localData2.GXSJ = localData1.GXSJ; localData3.GXSJ = localData1.GXSJ;
+                    localData1.LZ = item.maxWin; localData2.LZ = localData1.LZ; localData3.LZ = localData1.LZ;
+                    localData1.LG = item.maxFail; localData2.LG = localData1.LG; localData3.LG = localData1.LG;
+                    localData1.ZJGL = item.winProbability + "%"; localData2.ZJGL = localData1.ZJGL; localData3.ZJGL = localData1.ZJGL;
 
-                // int.Parse needs plain integer text. A maxWin of "7" gives 7, but a
-                // winProbability such as "62.5" throws FormatException and ends the handler before
-                // showList and the unsubscribe run.
-                localData1.sort = int.Parse(item.maxWin);
-                showDataZ.Add(localData1);
-                localData2.sort = int.Parse(item.maxFail);
-                showDataG.Add(localData2);
-                localData3.sort = int.Parse(item.winProbability);
-                showDataGL.Add(localData3);
-            }
-            // After sorting, num becomes the 1-based rank. For example, keys 3, 8, 5 sort to 8, 5,
-            // 3 and get ranks "1", "2", "3".
-            showDataG.Sort(new CompareSort());
-            for (i = 0; i < showDataG.Count; i++)
-            {
-                showDataG[i].num = (i + 1).ToString();
-            }
-            showDataZ.Sort(new CompareSort());
-            for (i = 0; i < showDataG.Count; i++)
-            {
-                showDataZ[i].num = (i + 1).ToString();
-            }
-            showDataGL.Sort(new CompareSort());
-            for (i = 0; i < showDataGL.Count; i++)
-            {
-                showDataGL[i].num = (i + 1).ToString();
+                    // int.Parse needs plain integer text. A maxWin of "7" gives 7, but a
+                    // winProbability such as "62.5" throws FormatException and ends the handler before
+                    // showList and the unsubscribe run.
+                    localData1.sort = int.Parse(item.maxWin);
+                    showDataZ.Add(localData1);
+                    localData2.sort = int.Parse(item.maxFail);
+                    showDataG.Add(localData2);
+                    localData3.sort = int.Parse(item.winProbability);
+                    showDataGL.Add(localData3);
+                }
+                // After sorting, num becomes the 1-based rank. For example, keys 3, 8, 5 sort to 8, 5,
+                // 3 and get ranks "1", "2", "3".
+                showDataG.Sort(new CompareSort());
+                for (i = 0; i < showDataG.Count; i++)
+                {
+                    showDataG[i].num = (i + 1).ToString();
+                }
+                showDataZ.Sort(new CompareSort());
+                for (i = 0; i < showDataG.Count; i++)
+                {
+                    showDataZ[i].num = (i + 1).ToString();
+                }
+                showDataGL.Sort(new CompareSort());
+                for (i = 0; i < showDataGL.Count; i++)
+                {
+                    showDataGL[i].num = (i + 1).ToString();
+                }
             }
             showList();
             App.PelbeNorApi.eventReceiveOmissionAnalysisData -= PelbeNorApi_eventReceiveOmissionAnalysisData;
@@ -188,11 +192,15 @@ namespace PelbeNor.View
             {
                 lotteryName.Add(item.Lottery_name);
             }
-            Lottery.ItemsSource = lotteryName;
+            // Filled once: filling selects the first name, and on a reload Lottery_SelectionChanged
+            // would then overwrite selectedLottery before it is restored below.
+            if (Lottery.ItemsSource == null)
+                Lottery.ItemsSource = lotteryName;
             if (selectedLottery == null)
             {
                 selectedLottery = lotteryName[0];
             }
+            Lottery.SelectedItem = selectedLottery;
 
             string lotteryId = yiLouLotteryIds_Data.Find(i => { return i.Lottery_name == selectedLottery; }).Lottery_id;
             var Planner = yiLouPlanner_Data.Find(i => { return i.lotteryId == lotteryId; }).lotteryData;
@@ -281,27 +289,30 @@ namespace PelbeNor.View
             ThreadHelper.ViewThreadExecute(() =>
             {
                 userList.Items.Clear();
-                // Sort index 0 shows showDataZ (by maxWin) and 1 shows showDataG (by maxFail). Any
-                // other index, including -1 when nothing is chosen, shows showDataGL.
-                if (Sort.SelectedIndex == 0)
+                lock (showDataZ)
                 {
-                    for (int i = 0; i < showDataZ.Count; i++)
+                    // Sort index 0 shows showDataZ (by maxWin) and 1 shows showDataG (by maxFail). Any
+                    // other index, including -1 when nothing is chosen, shows showDataGL.
+                    if (Sort.SelectedIndex == 0)
                     {
-                        userList.Items.Add(showDataZ[i]);
+                        for (int i = 0; i < showDataZ.Count; i++)
+                        {
+                            userList.Items.Add(showDataZ[i]);
+                        }
                     }
-                }
-                else if (Sort.SelectedIndex == 1)
-                {
-                    for (int i = 0; i < showDataG.Count; i++)
+                    else if (Sort.SelectedIndex == 1)
                     {
-                        userList.Items.Add(showDataG[i]);
+                        for (int i = 0; i < showDataG.Count; i++)
+                        {
+                            userList.Items.Add(showDataG[i]);
+                        }
                     }
-                }
-                else
-                {
-                    for (int i = 0; i < showDataGL.Count; i++)
+                    else
                     {
-                        userList.Items.Add(showDataGL[i]);
+                        for (int i = 0; i < showDataGL.Count; i++)
+                        {
+                            userList.Items.Add(showDataGL[i]);
+                        }
                     }
                 }
             });
@@ -318,6 +329,10 @@ namespace PelbeNor.View
         {
             // The cast assumes userList holds only localData rows.
             localData item = (localData)userList.SelectedItem;
+            if (item == null)
+            {
+                return;
+            }
             string lottery = Lottery.SelectedItem.ToString();
             string plan = item.JHMC;
             string phaseCount = PhaseCount.SelectedItem.ToString();
