@@ -81,11 +81,13 @@ namespace Tests
             Assert.Equal(current.number, rows[0].number);
             Assert.Equal(5, current.number.Split(',').Length);
 
-            await Task.Delay(1200);
-            var first = TimeSpan.Parse(api.NextPlanLeftTime);
-            await Task.Delay(2100);
+            // The timer ticks on the thread pool, which a busy run may delay: wait for the ticks.
+            TimeSpan Left() => TimeSpan.Parse(api.NextPlanLeftTime);
+            for (int i = 0; i < 100 && Left() == TimeSpan.Zero; i++) await Task.Delay(100);
+            var first = Left();
             Assert.True(first > TimeSpan.Zero);
-            Assert.True(TimeSpan.Parse(api.NextPlanLeftTime) < first);
+            for (int i = 0; i < 100 && Left() >= first; i++) await Task.Delay(100);
+            Assert.True(Left() < first);
 
             // Switching lottery asks again; the countdown timer of the first request stops.
             var timer = typeof(HaoYunLaiMsgHandler).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance);
