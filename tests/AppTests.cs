@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The app's own logic that has no WPF type in its file, linked from 001_PelbeNor.
+    /// The app's own logic that has no WPF type in its file, linked from PelbeNor.
     /// </summary>
     public class AppTests
     {
