@@ -441,7 +441,7 @@ namespace Socket.MsgHandler
         private void ReceiveNewGetPlanner(string data)
         {
             List<lotteryAndPlannerData> model = Json<List<lotteryAndPlannerData>>(data);
-            LotteryAndPlannerDatas = (model);
+            LotteryAndPlannerDatas = model;
 
             if (EventPlannerLoadComPletion201 != null)
                 EventPlannerLoadComPletion201(model);

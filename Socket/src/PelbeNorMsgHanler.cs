@@ -50,14 +50,7 @@ namespace Socket.MsgHandler
         /// </summary>
         public PostAdminQun GetAdminQun
         {
-            get
-            {
-                if (adminQun != null)
-                {
-                    return adminQun;
-                }
-                return null;
-            }
+            get { return adminQun; }
         }
 
         private int _score;
