@@ -23,7 +23,7 @@ namespace PelbeNor
         private static int countTime; 
         private void WindowRegister_Loaded(object sender, RoutedEventArgs e)
         {
-            timer.Interval = new TimeSpan(1 * 10000000);//这里设置每1秒循环一次，如果你想设置更短间隔的时间，那就把1换成比1小的数字，如果你想设置更长间隔的时间，那就把1换成比1大的数字。
+            timer.Interval = new TimeSpan(1 * TimeSpan.TicksPerSecond);//这里设置每1秒循环一次，如果你想设置更短间隔的时间，那就把1换成比1小的数字，如果你想设置更长间隔的时间，那就把1换成比1大的数字。
             timer.Tick += new EventHandler(Timer_Tick);//委托，要做的事情
         }
         private void Timer_Tick(object sender, EventArgs e)

@@ -46,15 +46,8 @@ namespace PelbeNor.ChildWindow
 
         private void TiXianHistoryWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            try
-            {
-                App.PelbeNorApi.eventReceivewithdrawalInfors += PelbeNorApi_eventReceivewithdrawalInfors1;
-                App.PelbeNorApi.withdrawalInfors();
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            App.PelbeNorApi.eventReceivewithdrawalInfors += PelbeNorApi_eventReceivewithdrawalInfors1;
+            App.PelbeNorApi.withdrawalInfors();
         }
 
         private void PelbeNorApi_eventReceivewithdrawalInfors1(List<WithdrawalInfors> obj)

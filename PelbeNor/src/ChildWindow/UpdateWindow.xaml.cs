@@ -130,9 +130,9 @@ namespace PelbeNor.ChildWindow
                     // 获取应用程序文件名
                     string[] arr = Forms.Application.ExecutablePath.Split('\\');
                    
-                    string a = "\"" + AppDomain.CurrentDomain.BaseDirectory + "@" + arr[arr.Count() - 1]+"@" + versionData.update_exp + "\"";
+                    string arguments = "\"" + AppDomain.CurrentDomain.BaseDirectory + "@" + arr[arr.Count() - 1]+"@" + versionData.update_exp + "\"";
 
-                    Process.Start(UpdateApplicationTemp + "\\UpdateApplication.exe", a);
+                    Process.Start(UpdateApplicationTemp + "\\UpdateApplication.exe", arguments);
 
                     PelbeNor.API.ThreadHelper.ViewThreadExecute(()=>
                     {

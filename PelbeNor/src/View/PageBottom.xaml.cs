@@ -130,8 +130,8 @@ namespace PelbeNor.View
             }
             if (App.PelbeNorApi.Power is bool)//判断是否是code
             {
-                PelbeNor.ChildWindow.WriteQQControlWindow gg = new PelbeNor.ChildWindow.WriteQQControlWindow(ChargeCode.Text.Trim());
-                gg.Show();
+                PelbeNor.ChildWindow.WriteQQControlWindow writeQQWindow = new PelbeNor.ChildWindow.WriteQQControlWindow(ChargeCode.Text.Trim());
+                writeQQWindow.Show();
             }
             else
             {

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -237,13 +238,13 @@ namespace PelbeNor.View
             // Each panel's children are cast to ToggleButton; the matching plan is checked and
             // checkButton is called only if it was unchecked, so an already checked plan is not
             // toggled again.
-            foreach (var child in thisPageQuanBuJiHua.DWDJH.Children)
+            foreach (ToggleButton child in thisPageQuanBuJiHua.DWDJH.Children)
             {
-                if (((System.Windows.Controls.Primitives.ToggleButton)child).Content.Equals(thePlan))
+                if (child.Content.Equals(thePlan))
                 {
-                    if (((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked == false)
+                    if (child.IsChecked == false)
                     {
-                        ((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked = true;
+                        child.IsChecked = true;
                         thisPageQuanBuJiHua.checkButton(thePlan);
                     }
                     // Shows the tab holding this panel; if the name is found in several panels,
@@ -251,37 +252,37 @@ namespace PelbeNor.View
                     thisPageQuanBuJiHua.PlanTab1.IsSelected = true;
                 }
             }
-            foreach (var child in thisPageQuanBuJiHua.ZXJH.Children)
+            foreach (ToggleButton child in thisPageQuanBuJiHua.ZXJH.Children)
             {
-                if (((System.Windows.Controls.Primitives.ToggleButton)child).Content.Equals(thePlan))
+                if (child.Content.Equals(thePlan))
                 {
-                    if (((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked == false)
+                    if (child.IsChecked == false)
                     {
-                        ((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked = true;
+                        child.IsChecked = true;
                         thisPageQuanBuJiHua.checkButton(thePlan);
                     }
                     thisPageQuanBuJiHua.PlanTab2.IsSelected = true;
                 }
             }
-            foreach (var child in thisPageQuanBuJiHua.SHJH.Children)
+            foreach (ToggleButton child in thisPageQuanBuJiHua.SHJH.Children)
             {
-                if (((System.Windows.Controls.Primitives.ToggleButton)child).Content.Equals(thePlan))
+                if (child.Content.Equals(thePlan))
                 {
-                    if (((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked == false)
+                    if (child.IsChecked == false)
                     {
-                        ((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked = true;
+                        child.IsChecked = true;
                         thisPageQuanBuJiHua.checkButton(thePlan);
                     }
                     thisPageQuanBuJiHua.PlanTab3.IsSelected = true;
                 }
             }
-            foreach (var child in thisPageQuanBuJiHua.ZUXJH.Children)
+            foreach (ToggleButton child in thisPageQuanBuJiHua.ZUXJH.Children)
             {
-                if (((System.Windows.Controls.Primitives.ToggleButton)child).Content.Equals(thePlan))
+                if (child.Content.Equals(thePlan))
                 {
-                    if (((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked == false)
+                    if (child.IsChecked == false)
                     {
-                        ((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked = true;
+                        child.IsChecked = true;
                         thisPageQuanBuJiHua.checkButton(thePlan);
                     }
                     thisPageQuanBuJiHua.PlanTab4.IsSelected = true;
@@ -315,49 +316,49 @@ namespace PelbeNor.View
             thisPageQuanBuJiHua.PlanComboBox.SelectedValue = thePlanner;
 
             #region 选中计划
-            foreach (var child in thisPageQuanBuJiHua.DWDJH.Children)
+            foreach (ToggleButton child in thisPageQuanBuJiHua.DWDJH.Children)
             {
-                if (((System.Windows.Controls.Primitives.ToggleButton)child).Content.Equals(thePlan))
+                if (child.Content.Equals(thePlan))
                 {
-                    if (((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked == false)
+                    if (child.IsChecked == false)
                     {
-                        ((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked = true;
+                        child.IsChecked = true;
                         thisPageQuanBuJiHua.checkButton(thePlan);
                     }
                     thisPageQuanBuJiHua.PlanTab1.IsSelected = true;
                 }
             }
-            foreach (var child in thisPageQuanBuJiHua.ZXJH.Children)
+            foreach (ToggleButton child in thisPageQuanBuJiHua.ZXJH.Children)
             {
-                if (((System.Windows.Controls.Primitives.ToggleButton)child).Content.Equals(thePlan))
+                if (child.Content.Equals(thePlan))
                 {
-                    if (((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked == false)
+                    if (child.IsChecked == false)
                     {
-                        ((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked = true;
+                        child.IsChecked = true;
                         thisPageQuanBuJiHua.checkButton(thePlan);
                     }
                     thisPageQuanBuJiHua.PlanTab2.IsSelected = true;
                 }
             }
-            foreach (var child in thisPageQuanBuJiHua.SHJH.Children)
+            foreach (ToggleButton child in thisPageQuanBuJiHua.SHJH.Children)
             {
-                if (((System.Windows.Controls.Primitives.ToggleButton)child).Content.Equals(thePlan))
+                if (child.Content.Equals(thePlan))
                 {
-                    if (((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked == false)
+                    if (child.IsChecked == false)
                     {
-                        ((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked = true;
+                        child.IsChecked = true;
                         thisPageQuanBuJiHua.checkButton(thePlan);
                     }
                     thisPageQuanBuJiHua.PlanTab3.IsSelected = true;
                 }
             }
-            foreach (var child in thisPageQuanBuJiHua.ZUXJH.Children)
+            foreach (ToggleButton child in thisPageQuanBuJiHua.ZUXJH.Children)
             {
-                if (((System.Windows.Controls.Primitives.ToggleButton)child).Content.Equals(thePlan))
+                if (child.Content.Equals(thePlan))
                 {
-                    if (((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked == false)
+                    if (child.IsChecked == false)
                     {
-                        ((System.Windows.Controls.Primitives.ToggleButton)child).IsChecked = true;
+                        child.IsChecked = true;
                         thisPageQuanBuJiHua.checkButton(thePlan);
                     }
                     thisPageQuanBuJiHua.PlanTab4.IsSelected = true;
@@ -377,8 +378,7 @@ namespace PelbeNor.View
         private string getPhaseNum()
         {
 
-            string phaseNum = (PhaseCount.SelectedIndex + 1).ToString();
-            return phaseNum;
+            return (PhaseCount.SelectedIndex + 1).ToString();
         }
         #endregion
     }

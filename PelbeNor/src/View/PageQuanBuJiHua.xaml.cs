@@ -301,18 +301,18 @@ namespace PelbeNor.View
                 this.historyList.Items.Clear();
                 foreach (var 历史计划数据 in data)
                 {
-                    var i1 = 历史计划数据.num;
-                    var i2 = 历史计划数据.number;
-                    var split = i2.Split(',');
+                    var phaseNum = 历史计划数据.num;
+                    var awardNum = 历史计划数据.number;
+                    var split = awardNum.Split(',');
                     // Rejoins the numbers with two spaces: "3,7,1" becomes "3  7  1  ", and the
                     // Substring drops the last two characters to give "3  7  1".
-                    i2 = "";
+                    awardNum = "";
                     foreach (var s in split)
                     {
-                        i2 = i2 + s + "  ";
+                        awardNum = awardNum + s + "  ";
                     }
-                    i2 = i2.Substring(0, i2.Length - 2);
-                    this.historyList.Items.Add(new { phaseNum = i1, awardNum = i2 });
+                    awardNum = awardNum.Substring(0, awardNum.Length - 2);
+                    this.historyList.Items.Add(new { phaseNum, awardNum });
                 }
 
             });
@@ -494,16 +494,16 @@ namespace PelbeNor.View
                     cb.ContextMenu.Items.Add(menuItem);
                     switch (j)
                     {
-                        case (0):
+                        case 0:
                             this.DWDJH.Children.Add(cb);
                             break;
-                        case (1):
+                        case 1:
                             this.ZXJH.Children.Add(cb);
                             break;
-                        case (2):
+                        case 2:
                             this.SHJH.Children.Add(cb);
                             break;
-                        case (3):
+                        case 3:
                             this.ZUXJH.Children.Add(cb);
                             break;
                     }
@@ -555,21 +555,21 @@ namespace PelbeNor.View
         private void CollectPlan(object sender, System.EventArgs e)
         {
 
-            String str1 = ContextMenuService.GetPlacementTarget(LogicalTreeHelper.GetParent(sender as MenuItem)).ToString();
-            int i1 = str1.IndexOf("内容");
-            int i2 = str1.IndexOf("IsCheck")-i1-3;
-            var str = str1.Substring(i1+3,i2-1);
+            String targetText = ContextMenuService.GetPlacementTarget(LogicalTreeHelper.GetParent(sender as MenuItem)).ToString();
+            int labelIndex = targetText.IndexOf("内容");
+            int labelToIsCheck = targetText.IndexOf("IsCheck")-labelIndex-3;
+            var content = targetText.Substring(labelIndex+3,labelToIsCheck-1);
             var lottery = LotteryComboBox.SelectedItem.ToString();
             var stage = phaseCount.SelectedItem.ToString();
             var plan = PlanComboBox.SelectedItem.ToString();
-            string str2 = stage + "-" + plan + "-" + str;
+            string key = stage + "-" + plan + "-" + content;
 
             // An entry with the same key and lottery name shows a message and saves nothing.
             if (ConfigHelper.config != null)
             {
-                foreach (var i in ConfigHelper.config.cPlans)
+                foreach (var saved in ConfigHelper.config.cPlans)
                 {
-                    if (i.planName.Equals(str2) && i.lotteryName.Equals(lottery))
+                    if (saved.planName.Equals(key) && saved.lotteryName.Equals(lottery))
                     {
                         MessageBox.Show("这个计划已经收藏!");
                         return;
@@ -588,7 +588,7 @@ namespace PelbeNor.View
 
                 cplan.num = 1;
                 cplan.lotteryName = lottery;
-                cplan.planName = stage + "-" + plan + "-" + str;
+                cplan.planName = stage + "-" + plan + "-" + content;
                 cplan.updateTime = DateTime.Now.ToString();
                 config.cPlans.Add(cplan);
                 ConfigHelper.config = config;
@@ -598,10 +598,9 @@ namespace PelbeNor.View
                 var config = ConfigHelper.config;
                 var cplan = new CollectedPlan();
                 cplan.lotteryName = lottery;
-                cplan.planName = stage + "-" + plan + "-" + str;
+                cplan.planName = stage + "-" + plan + "-" + content;
                 cplan.updateTime = DateTime.Now.ToString();
-                int i = config.cPlans.Count();
-                cplan.num = i + 1;
+                cplan.num = config.cPlans.Count() + 1;
                 config.cPlans.Add(cplan);
             }
             ConfigHelper.SaveConfig();
@@ -722,14 +721,14 @@ namespace PelbeNor.View
                     this.CopyNum.Visibility = Visibility.Collapsed;
                 }
 
-                string str = Environment.GetEnvironmentVariable("TEMP") + "/PlanResult.txt";
-                if (!File.Exists(str))
+                string path = Environment.GetEnvironmentVariable("TEMP") + "/PlanResult.txt";
+                if (!File.Exists(path))
                 {
-                    File.Create(str).Close();
+                    File.Create(path).Close();
                 }
 
                 // FileMode.Create truncates the file, so it always holds only the latest result.
-                FileStream fileStream = new FileStream(str, FileMode.Create);
+                FileStream fileStream = new FileStream(path, FileMode.Create);
                 StreamWriter streamWriter = new StreamWriter(fileStream);
                 streamWriter.WriteLine(obj.ToStringToView());
                 streamWriter.Close();
@@ -859,25 +858,25 @@ namespace PelbeNor.View
         /// </summary>
         private Color GetColor()
         {
-            var str = FontColor.SelectedItem.ToString();
-            var c1 = Colors.Black;
-            switch (str)
+            var colorName = FontColor.SelectedItem.ToString();
+            var color = Colors.Black;
+            switch (colorName)
             {
                 case "红色":
-                    c1 = Colors.Red;
+                    color = Colors.Red;
                     break;
                 case "绿色":
-                    c1 = Colors.Green;
+                    color = Colors.Green;
                     break;
                 case "蓝色":
-                    c1 = Colors.Blue;
+                    color = Colors.Blue;
                     break;
                 case "黑色":
-                    c1 = Colors.Black;
+                    color = Colors.Black;
                     break;
                      
             }
-            return c1;
+            return color;
 
         }
 

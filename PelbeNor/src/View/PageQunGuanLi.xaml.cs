@@ -281,9 +281,8 @@ namespace PelbeNor.View
             int itemIndex = 0;
             foreach (var item in userList.Items)
             {
-                if ((userList.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement) != null && (userList.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement) is ListBoxItem)
+                if (userList.ItemContainerGenerator.ContainerFromItem(item) is ListBoxItem listItem)
                 {
-                    ListBoxItem listItem = (userList.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement) as ListBoxItem;
                     FrameworkElement itemCheck = null;
                     FindChildByType(listItem, typeof(CheckBox), ref itemCheck);
                     if (itemCheck is CheckBox)
@@ -321,9 +320,8 @@ namespace PelbeNor.View
 			int itemIndex = 0;
 			foreach (var item in userList.Items)
 			{
-                if ((userList.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement) != null && (userList.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement) is ListBoxItem)
+                if (userList.ItemContainerGenerator.ContainerFromItem(item) is ListBoxItem listItem)
 				{
-                    ListBoxItem listItem = (userList.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement) as ListBoxItem;
                     FrameworkElement itemCheck = null;
                     FindChildByType(listItem, typeof(CheckBox), ref itemCheck);
                     if (itemCheck is CheckBox)

@@ -68,11 +68,9 @@ namespace PelbeNor.View
             var admin = App.PelbeNorApi.GetAdminQun;
             if (admin == null)
                 return;
-            string username = admin.admin.username;
             string id = admin.admin.id;
             Zhanghao.Text = "(账号：" + id + ")";
-            string str13 = admin.admin.over_time;
-            ExpireTime.Text = str13 + "到期，购买后有效期将顺延。电脑，手机iPad均可使用";
+            ExpireTime.Text = admin.admin.over_time + "到期，购买后有效期将顺延。电脑，手机iPad均可使用";
         }
 
         private void Charge0_Click_1(object sender, RoutedEventArgs e)

@@ -138,7 +138,7 @@ namespace PelbeNor.View
                     showDataG[i].num = (i + 1).ToString();
                 }
                 showDataZ.Sort(new CompareSort());
-                for (i = 0; i < showDataG.Count; i++)
+                for (i = 0; i < showDataZ.Count; i++)
                 {
                     showDataZ[i].num = (i + 1).ToString();
                 }
@@ -203,8 +203,8 @@ namespace PelbeNor.View
             Lottery.SelectedItem = selectedLottery;
 
             string lotteryId = yiLouLotteryIds_Data.Find(i => { return i.Lottery_name == selectedLottery; }).Lottery_id;
-            var Planner = yiLouPlanner_Data.Find(i => { return i.lotteryId == lotteryId; }).lotteryData;
-            this.Planner.ItemsSource = Planner.planer;
+            var lotteryPlanner = yiLouPlanner_Data.Find(i => { return i.lotteryId == lotteryId; }).lotteryData;
+            this.Planner.ItemsSource = lotteryPlanner.planer;
             this.Planner.SelectedIndex = 0;
 
             App.PelbeNorApi.GetOmissionAnalysis(yiLouLotteryIds_Data.Find(i => { return i.Lottery_name == Lottery.SelectedItem.ToString(); }).Lottery_id
@@ -229,8 +229,8 @@ namespace PelbeNor.View
             string lotteryId = yiLouLotteryIds_Data.Find(i => { return i.Lottery_name == selectedLottery; }).Lottery_id;
             // Changing the lottery replaces the planner list and resets it to the first planner
             // before asking for new data.
-            var Planner = yiLouPlanner_Data.Find(i => { return i.lotteryId == lotteryId; }).lotteryData;
-            this.Planner.ItemsSource = Planner.planer;
+            var lotteryPlanner = yiLouPlanner_Data.Find(i => { return i.lotteryId == lotteryId; }).lotteryData;
+            this.Planner.ItemsSource = lotteryPlanner.planer;
             this.Planner.SelectedIndex = 0;
 
             App.PelbeNorApi.eventReceiveOmissionAnalysisData += PelbeNorApi_eventReceiveOmissionAnalysisData;
