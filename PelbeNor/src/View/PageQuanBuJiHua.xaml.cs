@@ -588,7 +588,7 @@ namespace PelbeNor.View
 
                 cplan.num = 1;
                 cplan.lotteryName = lottery;
-                cplan.planName = stage + "-" + plan + "-" + content;
+                cplan.planName = key;
                 cplan.updateTime = DateTime.Now.ToString();
                 config.cPlans.Add(cplan);
                 ConfigHelper.config = config;
@@ -598,7 +598,7 @@ namespace PelbeNor.View
                 var config = ConfigHelper.config;
                 var cplan = new CollectedPlan();
                 cplan.lotteryName = lottery;
-                cplan.planName = stage + "-" + plan + "-" + content;
+                cplan.planName = key;
                 cplan.updateTime = DateTime.Now.ToString();
                 cplan.num = config.cPlans.Count() + 1;
                 config.cPlans.Add(cplan);
